@@ -135,10 +135,10 @@ public sealed class DuplicateFinderForm : Form
     private void RunScan()
     {
         this.ScanRoots();
-        this.captionLabel.Text = StringResources.GetString(-1053974712);
-        this.UpdateDuplicateCount();
+        this.Invoke(new MethodInvoker(() => this.captionLabel.Text = StringResources.GetString(-1053974712)));
+        this.Invoke(new MethodInvoker(this.UpdateDuplicateCount));
         this.FindDuplicates();
-        base.Close();
+        this.Invoke(new MethodInvoker(base.Close));
     }
 
     private void ScanRoots()
@@ -181,6 +181,7 @@ public sealed class DuplicateFinderForm : Form
             Application.DoEvents();
             try
             {
+                this.SetWorkerPaused(false);
                 this.workerThread.Abort();
                 this.workerThread.Join(0xbb8);
             }
@@ -284,7 +285,7 @@ public sealed class DuplicateFinderForm : Form
                             };
                             this.fileIndex.Add(row);
                             this.scannedCount += 1L;
-                            this.statusLabel.Text = StringResources.GetString(-1053974676) + rootPath + StringResources.GetString(-1053974756) + this.scannedCount + StringResources.GetString(-1053974779);
+                            this.Invoke(new MethodInvoker(() => this.statusLabel.Text = StringResources.GetString(-1053974676) + rootPath + StringResources.GetString(-1053974756) + this.scannedCount + StringResources.GetString(-1053974779)));
                             Application.DoEvents();
                             Application.DoEvents();
                         }
@@ -365,8 +366,8 @@ public sealed class DuplicateFinderForm : Form
         // group gets.
         Color lightSkyBlue = this.NextGroupColor();
         int count = this.fileIndex.Count();
-        this.progressBar.Maximum = count;
-        this.progressBar.Visible = true;
+        this.Invoke(new MethodInvoker(() => this.progressBar.Maximum = count));
+        this.Invoke(new MethodInvoker(() => this.progressBar.Visible = true));
         int index = 0;
         int position = 0;
         bool flag = false;
@@ -377,7 +378,7 @@ public sealed class DuplicateFinderForm : Form
         {
             try
             {
-                this.progressBar.Value = position;
+                this.Invoke(new MethodInvoker(() => this.progressBar.Value = position));
                 Application.DoEvents();
                 FileEntry left = this.fileIndex.Get(index);
                 FileEntry other = this.fileIndex.Get(position);
@@ -399,14 +400,14 @@ public sealed class DuplicateFinderForm : Form
                         // Invoke runs AddRow on the UI thread, because it writes to Main's grid.
                         this.Invoke(new AddRowDelegate(this.AddRow), firstArgs);
                         this.duplicateCount += 1L;
-                        this.UpdateDuplicateCount();
+                        this.Invoke(new MethodInvoker(this.UpdateDuplicateCount));
                         flag = true;
                     }
                     other.RowColor = lightSkyBlue;
                     object[] args = new object[] { other, true };
                     this.Invoke(new AddRowDelegate(this.AddRow), args);
                     this.duplicateCount += 1L;
-                    this.UpdateDuplicateCount();
+                    this.Invoke(new MethodInvoker(this.UpdateDuplicateCount));
                 }
                 else
                 {
@@ -421,7 +422,7 @@ public sealed class DuplicateFinderForm : Form
             }
             position++;
         }
-        this.ShowResult();
+        this.Invoke(new MethodInvoker(this.ShowResult));
     }
 
     private void ShowResult()
