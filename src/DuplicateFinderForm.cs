@@ -252,11 +252,10 @@ public sealed class DuplicateFinderForm : Form
         try
         {
             string[] files = Directory.GetFiles(folder, StringResources.GetString(-1053974192));
-            string[] array = files;
             int index = 0;
-            while (index < array.Length)
+            while (index < files.Length)
             {
-                string text = array[index];
+                string text = files[index];
                 try
                 {
                     bool flag = true;
@@ -315,11 +314,10 @@ public sealed class DuplicateFinderForm : Form
         try
         {
             string[] directories = Directory.GetDirectories(folder);
-            string[] array = directories;
             int index = 0;
-            while (index < array.Length)
+            while (index < directories.Length)
             {
-                string text = array[index];
+                string text = directories[index];
                 try
                 {
                     if (!this.IsSkippedFolder(text))
@@ -354,8 +352,7 @@ public sealed class DuplicateFinderForm : Form
 
     private bool IsSkippedFolder(string folder)
     {
-        DuplicateFilesFinder.DupSkipFolders skipFolders = AppHost.State.SkipFolders;
-        return skipFolders.Contains(folder);
+        return AppHost.State.SkipFolders.Contains(folder);
     }
 
     private void FindDuplicates()
@@ -369,11 +366,10 @@ public sealed class DuplicateFinderForm : Form
         this.Invoke(new MethodInvoker(() => this.progressBar.Maximum = count));
         this.Invoke(new MethodInvoker(() => this.progressBar.Visible = true));
         int index = 0;
-        int position = 0;
         bool flag = false;
         // index marks the first entry of the current run, and position walks ahead of it. With 0
         // or 1 entries the loop never runs and the result reports none.
-        position = index + 1;
+        int position = index + 1;
         while (position < count)
         {
             try
@@ -382,10 +378,6 @@ public sealed class DuplicateFinderForm : Form
                 Application.DoEvents();
                 FileEntry left = this.fileIndex.Get(index);
                 FileEntry other = this.fileIndex.Get(position);
-                Path.GetDirectoryName(left.FullPath);
-                Path.GetDirectoryName(other.FullPath);
-                Path.GetFileName(left.FullPath);
-                Path.GetFileName(other.FullPath);
                 // An empty hash never forms a group, even when several entries share it.
                 if ((left.Hash == other.Hash) && (left.Hash != string.Empty))
                 {
@@ -396,16 +388,14 @@ public sealed class DuplicateFinderForm : Form
                     {
                         lightSkyBlue = this.NextGroupColor();
                         left.RowColor = lightSkyBlue;
-                        object[] firstArgs = new object[] { left, false };
                         // Invoke runs AddRow on the UI thread, because it writes to Main's grid.
-                        this.Invoke(new AddRowDelegate(this.AddRow), firstArgs);
+                        this.Invoke(new AddRowDelegate(this.AddRow), left, false);
                         this.duplicateCount += 1L;
                         this.Invoke(new MethodInvoker(this.UpdateDuplicateCount));
                         flag = true;
                     }
                     other.RowColor = lightSkyBlue;
-                    object[] args = new object[] { other, true };
-                    this.Invoke(new AddRowDelegate(this.AddRow), args);
+                    this.Invoke(new AddRowDelegate(this.AddRow), other, true);
                     this.duplicateCount += 1L;
                     this.Invoke(new MethodInvoker(this.UpdateDuplicateCount));
                 }
@@ -427,8 +417,7 @@ public sealed class DuplicateFinderForm : Form
 
     private void ShowResult()
     {
-        string str = string.Empty;
-        str = this.duplicateCount == 0L ? StringResources.GetString(-1053974565) : (this.duplicateCount + StringResources.GetString(-1053974534));
+        string str = this.duplicateCount == 0L ? StringResources.GetString(-1053974565) : (this.duplicateCount + StringResources.GetString(-1053974534));
         try
         {
             this.SetStatusText(str);

@@ -19,8 +19,7 @@ internal static class StringResources
     public static string GetString(int index)
     {
         string str;
-        Dictionary<int, string> dictionary = cache;
-        if (!dictionary.TryGetValue(index, out str))
+        if (!cache.TryGetValue(index, out str))
         {
             // The stream is opened on the first cache miss. A non-zero first header value is the
             // length of one shared key. Otherwise a fixed or per-entry key length follows.
