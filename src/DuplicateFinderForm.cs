@@ -154,8 +154,8 @@ public sealed class DuplicateFinderForm : Form
     /// </summary>
     private void OnPauseClick(object sender, EventArgs e)
     {
-        bool flag = this.pauseButton.Text == StringResources.GetString(-1053978572);
-        if (flag)
+        bool running = this.pauseButton.Text == StringResources.GetString(-1053978572);
+        if (running)
         {
             this.busyPicture.Visible = false;
             this.pauseButton.Text = StringResources.GetString(-1053975010);
@@ -258,22 +258,22 @@ public sealed class DuplicateFinderForm : Form
                 string text = files[index];
                 try
                 {
-                    bool flag = true;
+                    bool included = true;
                     // In user-defined mode, a file is kept only if its lowercased extension, with
                     // the prefix added, is in the extension list.
                     if (AppHost.State.Mode == DuplicateFilesFinder.ScanMode.ScanOnlyUserDefindFiles)
                     {
-                        string str = StringResources.GetString(-1053968526) + Path.GetExtension(text).ToLower();
-                        flag = AppHost.State.Extensions.Contains(str);
+                        string extension = StringResources.GetString(-1053968526) + Path.GetExtension(text).ToLower();
+                        included = AppHost.State.Extensions.Contains(extension);
                     }
-                    if (flag)
+                    if (included)
                     {
                         // A failure reading size, date or hash drops only this file, and it is
                         // neither indexed nor counted.
                         try
                         {
-                            string str2 = StringResources.GetString(-1053968526) + Path.GetExtension(text).ToLower();
-                            flag = AppHost.State.Extensions.Contains(str2);
+                            string extension = StringResources.GetString(-1053968526) + Path.GetExtension(text).ToLower();
+                            included = AppHost.State.Extensions.Contains(extension);
                             FileEntry row = new FileEntry
                             {
                                 Name = Path.GetFileName(text),
@@ -361,12 +361,12 @@ public sealed class DuplicateFinderForm : Form
         this.fileIndex.Sort();
         // This call also advances the shared colour index, so it changes which colour the first
         // group gets.
-        Color lightSkyBlue = this.NextGroupColor();
+        Color groupColor = this.NextGroupColor();
         int count = this.fileIndex.Count();
         this.Invoke(new MethodInvoker(() => this.progressBar.Maximum = count));
         this.Invoke(new MethodInvoker(() => this.progressBar.Visible = true));
         int index = 0;
-        bool flag = false;
+        bool inGroup = false;
         // index marks the first entry of the current run, and position walks ahead of it. With 0
         // or 1 entries the loop never runs and the result reports none.
         int position = index + 1;
@@ -384,17 +384,17 @@ public sealed class DuplicateFinderForm : Form
                     // The first member of a group is added once, unchecked. Later members are
                     // added checked. For example, hashes A,A,B,B,B,C give rows A(unchecked), A,
                     // B(unchecked), B, B and a count of 5.
-                    if (!flag)
+                    if (!inGroup)
                     {
-                        lightSkyBlue = this.NextGroupColor();
-                        left.RowColor = lightSkyBlue;
+                        groupColor = this.NextGroupColor();
+                        left.RowColor = groupColor;
                         // Invoke runs AddRow on the UI thread, because it writes to Main's grid.
                         this.Invoke(new AddRowDelegate(this.AddRow), left, false);
                         this.duplicateCount += 1L;
                         this.Invoke(new MethodInvoker(this.UpdateDuplicateCount));
-                        flag = true;
+                        inGroup = true;
                     }
-                    other.RowColor = lightSkyBlue;
+                    other.RowColor = groupColor;
                     this.Invoke(new AddRowDelegate(this.AddRow), other, true);
                     this.duplicateCount += 1L;
                     this.Invoke(new MethodInvoker(this.UpdateDuplicateCount));
@@ -402,7 +402,7 @@ public sealed class DuplicateFinderForm : Form
                 else
                 {
                     // A differing hash starts a new possible run at this entry.
-                    flag = false;
+                    inGroup = false;
                     index = position;
                 }
                 Application.DoEvents();
@@ -417,15 +417,15 @@ public sealed class DuplicateFinderForm : Form
 
     private void ShowResult()
     {
-        string str = this.duplicateCount == 0L ? StringResources.GetString(-1053974565) : (this.duplicateCount + StringResources.GetString(-1053974534));
+        string message = this.duplicateCount == 0L ? StringResources.GetString(-1053974565) : (this.duplicateCount + StringResources.GetString(-1053974534));
         try
         {
-            this.SetStatusText(str);
+            this.SetStatusText(message);
         }
         catch
         {
         }
-        MessageBox.Show(this, str, StringResources.GetString(-1053967571), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+        MessageBox.Show(this, message, StringResources.GetString(-1053967571), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
     }
 
     /// <summary>
